@@ -1,0 +1,9 @@
+/// <summary>
+/// Stored as an int in serialized fields, so add new values at the end.
+/// </summary>
+public enum ItemType
+{
+    DASH,
+    DAMAGE,
+    SPEED
+}
