@@ -3,7 +3,7 @@ using UnityEngine;
 /// Tuple pour récupérer la variable de type <typeparamref name="T"/>
 /// et la fonction associée
 /// </summary>
-public class ParameterSetter<T>
+public partial class ParameterSetter<T>
 {
     #region Attributes
 

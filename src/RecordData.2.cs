@@ -12,7 +12,7 @@ public delegate void Void_D_T<T>(T item);
 /// <summary>
 /// Données de la position d'un objet
 /// </summary>
-public class RecordData
+public partial class RecordData
 {
     #region Attributes
 

@@ -188,21 +188,21 @@ public class RecordManager : MonoBehaviour
                 info.gameObject.GetComponent<IRecordableObject>().SmoothMove(info.position);
                 foreach(ParameterSetter<int> setter in info.intSetter)
                 {
-                    setter.Execute();
+                    setter.ResetDataParameter();
                     
                 }
                 foreach (ParameterSetter<float> setter in info.floatSetter)
                 {
-                    setter.Execute();
+                    setter.ResetDataParameter();
 
                 }
                 foreach (ParameterSetter<Vector2> setter in info.Vector2Setter)
                 {
-                    setter.Execute();
+                    setter.ResetDataParameter();
 
                 }
 
-                currentStep = info.Step;
+                currentStep = info.currentStep;
             }
 
             m_CurrentStep--;
