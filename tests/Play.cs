@@ -38,6 +38,17 @@ public class Play
     public static float Distance(string a, string b) => Vector3.Distance(Position(a), Position(b));
     public static bool Sounding(string clip) => Engine.All.SelectMany(go => go.GetComponents<AudioSource>()).Any(a => a.isPlaying && a.clip.name == clip);
 
+    /// <summary>Walks toward a monster, a few frames at a time, until it is that near.</summary>
+    public Play Approach(string target, float within)
+    {
+        for (int i = 0; i < 300 && Distance("Player", target) > within; i++)
+        {
+            Vector3 d = Position(target) - Position("Player");
+            Do(Math.Abs(d.x) > Math.Abs(d.z) ? (d.x > 0 ? "hold d 4" : "hold a 4") : (d.z > 0 ? "hold w 4" : "hold s 4"));
+        }
+        return this;
+    }
+
     /// <summary>Walks to the chest, opens it, and walks into the DAMAGE shop (-6, -4).</summary>
     public Play RichAtDamageShop() => Do("hold w 50", "press v", "hold s 110", "hold a 90");
 }
