@@ -60,7 +60,8 @@ public class RewindTests
         Assert.Contains("coins=0 ", play.Do("wait 1").Screen);
         Assert.Contains("chest Chest closed", play.Screen);
         Assert.Equal("chestClose", Play.Named("ChestSprite").GetComponent<Animator>().state);
-        Assert.Equal(2, Play.Field<int>(RecordManager.Instance, "m_NbRewind") + 1);
+        Assert.Equal(1, PlayerPrefs.GetInt("rewind"));
+        Assert.Contains("coins=100 ", play.Do("hold w 50", "press v").Screen);
     }
 
     [Fact]

@@ -40,6 +40,8 @@ public class ShopTests
         play.Do("press v");
         Assert.Contains("coins=55 ", play.Screen);
         Assert.DoesNotContain("shop SPEED", play.Screen);
+        play.Do("press space");
+        Assert.Equal(0.3f, Play.Named("Sword").GetComponent<Sword>().AttackDuration, 3);
     }
 
     [Fact]

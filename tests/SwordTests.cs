@@ -28,5 +28,20 @@ public class SwordTests
         Assert.Equal(10, Play.Named("SlimeCoins").GetComponent<ParticleSystem>().particleCount);
         Assert.False(Play.Named("SlimeWeapon").GetComponent<Renderer>().enabled);
         Assert.False(Play.Named("SlimeSprite").GetComponent<BillboardGraphics>().enabled);
+
+        play.Do("press t").Until(() => Time.timeScale == 1f);
+        Assert.NotEqual(MonsterState.DEAD, Play.State("Slime"));
+        Assert.True(Play.Named("SlimeSprite").GetComponent<BillboardGraphics>().enabled);
+        Assert.True(Play.Named("SlimeWeapon").GetComponent<Renderer>().enabled);
+        Assert.Contains("coins=0 ", play.Do("wait 1").Screen);
+    }
+
+    [Fact]
+    public void HitsDuringHitstunDoNotCount()
+    {
+        Play.Haru();
+        Play.Monster("Slime").Damage(1, Vector2.up);
+        Play.Monster("Slime").Damage(1, Vector2.up);
+        Assert.Equal(1, Play.Health("Slime"));
     }
 }
