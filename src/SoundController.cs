@@ -28,17 +28,11 @@ public class SoundController : MonoBehaviour
     [SerializeField]
     private AudioClip m_CoinSound;
 
-    [SerializeField]
-    private float m_CoinDelay = 0.05f;
-
     /// <summary>
     /// A 2D sound is heard the same wherever the listener stands; a 3D one fades with distance.
     /// </summary>
     public void PlaySound(AudioClip clip, GameObject source, float volume = 1f, bool is2D = false, bool loop = false)
     {
-        if (clip == null || source == null)
-            return;
-
         AudioSource audio = source.AddComponent<AudioSource>();
         audio.clip = clip;
         audio.volume = volume;
@@ -56,7 +50,7 @@ public class SoundController : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the coin clip count times, one every m_CoinDelay seconds of real time.
+    /// Plays the coin clip count times, one every 0.05 s of real time.
     /// </summary>
     public void PlaySoundCoin(float count, float volume, GameObject source)
     {
@@ -68,7 +62,7 @@ public class SoundController : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             PlaySound(m_CoinSound, source, volume);
-            yield return new WaitForSecondsRealtime(m_CoinDelay);
+            yield return new WaitForSecondsRealtime(0.05f);
         }
     }
 }

@@ -38,7 +38,6 @@ namespace UnityEngine
         private bool m_Active = true;
         public string tag = "Untagged";
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name = "GameObject")
         {
