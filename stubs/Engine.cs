@@ -140,7 +140,7 @@ namespace UnityEngine
         internal static void SendToObject(GameObject go, string name, params object[] args)
         {
             foreach (MonoBehaviour b in go.m_Components.OfType<MonoBehaviour>().ToList())
-                if (!b.m_Destroyed && go.activeInHierarchy) Send(b, name, args);
+                if (b.enabled && !b.m_Destroyed && go.activeInHierarchy) Send(b, name, args);
         }
 
         internal static void Destroy(Object obj, float t)
