@@ -118,7 +118,13 @@ public class Host
         foreach (GameObject go in Engine.All.ToList())
         {
             if (go.GetComponent<MonsterIA>() is MonsterIA m)
-                s.Append($"\nmonster {go.name} {go.transform.position} {Scenes.Get<MonsterState>(m, "m_State")} health={Scenes.Get<int>(m, "m_CurrentHealth")}");
+            {
+                Animator sprite = m.GetComponentInChildren<Animator>();
+                Weapon weapon = m.GetComponentInChildren<Weapon>() ?? Scenes.Get<Weapon>(m, "m_Weapon");
+                s.Append($"\nmonster {go.name} {go.transform.position} {Scenes.Get<MonsterState>(m, "m_State")} health={Scenes.Get<int>(m, "m_CurrentHealth")}")
+                    .Append($" sprite={sprite.state}:{sprite.GetComponent<Renderer>().material.GetTexture("_BaseMap")?.name}")
+                    .Append($" weapon={weapon.State} {weapon.transform.position} scale={weapon.transform.localScale.x:0.0}");
+            }
             if (go.GetComponent<Chest>() is Chest c)
                 s.Append($"\nchest {go.name} {(Scenes.Get<bool>(c, "m_IsOpened") ? "open" : "closed")}");
             if (go.GetComponent<ShopEvent>() is ShopEvent shop)

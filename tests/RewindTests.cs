@@ -68,9 +68,11 @@ public class RewindTests
     public void AFossBinalHitKeepsTheCoinsAndAHitFossReappearsAwayFromThePlayer()
     {
         Play play = Play.Haru().Do("hold w 50", "press v").Approach("Foss", 3f);
+        play.Until(() => Play.State("Foss") == MonsterState.ATTACK);
+        Play.Player.AddMoney(50);
         play.Until(() => Time.timeScale < 1f).Until(() => Time.timeScale == 1f);
         Assert.True(RecordManager.Instance.FossBinal);
-        Assert.Contains("coins=100 ", play.Do("wait 1").Screen);
+        Assert.Contains("coins=150 ", play.Do("wait 1").Screen);
 
         play.Approach("Foss", 1.2f).Do("press space")
             .Until(() => Play.Health("Foss") == 1, 30);
