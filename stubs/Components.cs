@@ -44,7 +44,7 @@ namespace UnityEngine
         // Bodies move by their velocity; there is no collision response.
         internal static void Simulate(float step)
         {
-            foreach (GameObject go in Engine.All.Where(g => g.activeInHierarchy).ToList())
+            foreach (GameObject go in Engine.Active.ToList())
             {
                 Rigidbody rb = go.GetComponent<Rigidbody>();
                 if (rb is null || rb.isKinematic) continue;

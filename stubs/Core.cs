@@ -26,8 +26,8 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (GameObject go in Engine.Objects)
-                if (go.activeInHierarchy && go.GetComponent<T>() is T found) return found;
+            foreach (GameObject go in Engine.Active)
+                if (go.GetComponent<T>() is T found) return found;
             return null;
         }
     }
@@ -88,7 +88,7 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) =>
-            Engine.Objects.Find(go => go.tag == tag && go.activeInHierarchy);
+            Engine.Active.FirstOrDefault(go => go.tag == tag);
     }
 
     public class Component : Object

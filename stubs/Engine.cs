@@ -35,6 +35,7 @@ namespace UnityEngine
         /// <summary>Keys held down, by their Input System name (w, space, leftShift...).</summary>
         public static readonly HashSet<string> Keys = new HashSet<string>();
         public static IEnumerable<GameObject> All => Objects.Where(go => !go.m_Destroyed);
+        internal static IEnumerable<GameObject> Active => Objects.Where(go => go.activeInHierarchy);
         public static string Scene { get; private set; }
         public static int FrameCount { get; private set; }
         public static bool QuitRequested { get; internal set; }
@@ -98,8 +99,8 @@ namespace UnityEngine
 
             Broadcast("Update");
             RunCoroutines();
-            foreach (GameObject go in All.ToList())
-                if (go.activeInHierarchy) go.GetComponent<Animator>()?.Advance();
+            foreach (GameObject go in Active.ToList())
+                go.GetComponent<Animator>()?.Advance();
             Broadcast("LateUpdate");
 
             foreach (var d in s_Destroys.ToList())
@@ -115,7 +116,7 @@ namespace UnityEngine
         }
 
         private static List<MonoBehaviour> Behaviours() =>
-            All.Where(go => go.activeInHierarchy).SelectMany(go => go.m_Components.OfType<MonoBehaviour>()).ToList();
+            Active.SelectMany(go => go.m_Components.OfType<MonoBehaviour>()).ToList();
 
         private static void Broadcast(string message)
         {
@@ -198,7 +199,7 @@ namespace UnityEngine
 
         private static void UpdateTriggers()
         {
-            List<Collider> colliders = All.Where(go => go.activeInHierarchy)
+            List<Collider> colliders = Active
                 .SelectMany(go => go.m_Components.OfType<Collider>()).Where(c => c.DetectsCollisions).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)

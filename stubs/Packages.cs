@@ -179,7 +179,7 @@ namespace Cinemachine
 
         /// <summary>The enabled virtual camera of highest priority.</summary>
         public CinemachineVirtualCamera ActiveVirtualCamera =>
-            Engine.All.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<CinemachineVirtualCamera>())
+            Engine.Active.Select(go => go.GetComponent<CinemachineVirtualCamera>())
                 .Where(c => c != null && c.enabled).OrderByDescending(c => c.Priority).FirstOrDefault();
     }
 }
