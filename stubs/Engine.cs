@@ -79,6 +79,14 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            // A scene asked for in the last frame loads first, so the frame that shows it has run its Start.
+            if (s_PendingScene != null)
+            {
+                string next = s_PendingScene;
+                s_PendingScene = null;
+                LoadScene(next);
+            }
+
             FrameCount++;
             Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
@@ -106,13 +114,6 @@ namespace UnityEngine
             foreach (var d in s_Destroys.ToList())
                 if (d.time <= Time.time) { s_Destroys.Remove(d); Kill(d.obj); }
             Objects.RemoveAll(go => go.m_Destroyed);
-
-            if (s_PendingScene != null)
-            {
-                string next = s_PendingScene;
-                s_PendingScene = null;
-                LoadScene(next);
-            }
         }
 
         private static List<MonoBehaviour> Behaviours() =>
