@@ -94,7 +94,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        /// <summary>The scene of that name that the host registered replaces this one at the end of the frame.</summary>
+        /// <summary>The scene of that name that the host registered replaces this one at the start of the next frame.</summary>
         public static void LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Engine.RequestScene(sceneName);
     }
 }
