@@ -364,10 +364,10 @@ public class CharController : IMovable, PlayerInput.IGameplayActions, IRecordabl
     private System.Collections.IEnumerator SmoothMoveCoroutine(Vector3 position)
     {
         Vector3 currentPos = transform.position;
-        // Ten lerp steps at t = 0 .. 0.9; the last step stops at 90% of the way to the target.
+        // Ten lerp steps at t = 0.1 .. 1; the last step reaches the target.
         for (int i = 0; i < 10; ++i)
         {
-            transform.position = Vector3.Lerp(currentPos, position, i / 10f);
+            transform.position = Vector3.Lerp(currentPos, position, (i + 1) / 10f);
             // Velocity is zeroed each step so physics does not push against the interpolated
             // position.
             GetComponent<Rigidbody>().velocity = Vector3.zero;

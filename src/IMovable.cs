@@ -13,6 +13,7 @@ public class IMovable : MonoBehaviour
 
     private Vector3 lastPos;
     private Vector2 m_velocity;
+    private int m_MoveFrame;
 
     private Rigidbody m_rigidbody;
     private Animator m_animator;
@@ -40,13 +41,14 @@ public class IMovable : MonoBehaviour
             m_hasMoved = true;
         }
 
+        // Input lasts for the physics steps of the frame after the Move that set it, so Move must be
+        // called every frame or the mover stops.
+        if (Time.frameCount - m_MoveFrame > 1)
+            m_velocity = new Vector2(0, 0);
+
         Vector2 velocity = m_velocity.normalized * m_speed;
         // Vertical velocity is kept so gravity still acts; input y maps to world z.
         m_rigidbody.velocity = new Vector3(velocity.x, m_rigidbody.velocity.y, velocity.y);
-
-        // Input is consumed each physics step, so Move must be called every frame or the mover
-        // stops.
-        m_velocity = new Vector2(0, 0);
 
         lastPos = transform.position;
     }
@@ -73,6 +75,7 @@ public class IMovable : MonoBehaviour
         m_velocity.x = (direction.x > 0.1f ? 1 : (direction.x < -0.1f ? -1 : 0));
 
         m_velocity.y = (direction.y > 0.1f ? 1 : (direction.y < -0.1f ? -1 : 0));
+        m_MoveFrame = Time.frameCount;
 
         // Zero input keeps the last facing direction.
         if (direction != Vector2.zero)

@@ -231,7 +231,7 @@ public class MonsterIA : IMovable, IRecordableObject
                         moneyEmitter.Emit(m_MoneyLoot);
                         // Half the loot goes to the coin sound, 5 for the default 10.
                         SoundController.Instance.PlaySoundCoin(m_MoneyLoot / 2f, 1f, gameObject);
-                        StartCoroutine(TintSpriteDeadCoroutine());
+                        StartCoroutine("TintSpriteDeadCoroutine");
                     }
 
                     // Money is credited every time DEAD is entered.
@@ -527,7 +527,7 @@ public class MonsterIA : IMovable, IRecordableObject
       
         m_Move = Vector3.zero;
         StartCoroutine("SmoothMoveCoroutine", position);
-        StopCoroutine(TintSpriteDeadCoroutine());
+        StopCoroutine("TintSpriteDeadCoroutine");
     }
 
     private IEnumerator SmoothMoveCoroutine(Vector3 position)
@@ -536,9 +536,9 @@ public class MonsterIA : IMovable, IRecordableObject
 
         for (int i = 0; i < 10; ++i)
         {
-            // Ten steps of 0.002 s real time with factors 0 to 0.9. Velocity is zeroed each step
+            // Ten steps of 0.002 s real time with factors 0.1 to 1. Velocity is zeroed each step
             // so physics doesn't carry the body along.
-            transform.position = Vector3.Lerp(currentPos, position, (float)(i / 10f));
+            transform.position = Vector3.Lerp(currentPos, position, (float)((i + 1) / 10f));
             GetComponent<Rigidbody>().velocity = Vector3.zero;
             yield return new WaitForSecondsRealtime(0.002f);
         }
@@ -580,6 +580,7 @@ public class MonsterIA : IMovable, IRecordableObject
             for (float i = 0; i < 1; i += 0.01f)
             {
                 m.SetFloat("_alpha", 1 - i);
+                yield return new WaitForSecondsRealtime(0.01f);
             }
         }
     }

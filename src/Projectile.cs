@@ -83,7 +83,8 @@ public class Projectile : Weapon
         float distance = Vector3.Distance(targetLocation, transform.position);
         // Tilts up by the firing angle about x, then turns about y toward the target.
         Vector3 elevationOffset = Quaternion.AngleAxis(FiringElevationAngle(Physics.gravity.magnitude, distance, initialVelocity), Vector3.right) * Vector3.up;
-        Vector3 velocity = Quaternion.AngleAxis(AngleBetweenAboutAxis(Vector3.forward, direction, Vector3.up), Vector3.up) * elevationOffset * initialVelocity;
+        // The impulse uses the same raised speed as the firing angle, so the ball lands at the target.
+        Vector3 velocity = Quaternion.AngleAxis(AngleBetweenAboutAxis(Vector3.forward, direction, Vector3.up), Vector3.up) * elevationOffset * (initialVelocity + distance / 2f);
         m_Rigidbody.AddForce( velocity, ForceMode.Impulse );
     }
  
@@ -104,7 +105,7 @@ public class Projectile : Weapon
         return 0.5f * Mathf.Asin( gravity * distance / ( initialVelocity * initialVelocity ) ) * Mathf.Rad2Deg;
     }
  
-    public void SetDirection(Vector2 dir)
+    public void SetDirection(Vector3 dir)
     {
         if (State == WeaponState.Attack)
         {
@@ -118,7 +119,7 @@ public class Projectile : Weapon
         RecordData baseData = base.GetRecordData(step);
         // The velocity is recorded so a rewind can restore the flight. SetDirection ignores it
         // unless the state is Attack.
-        baseData.Vector2Setter.Add(new ParameterSetter<Vector2>(SetDirection, m_Rigidbody.velocity));
+        baseData.Vector3Setter.Add(new ParameterSetter<Vector3>(SetDirection, m_Rigidbody.velocity));
         return baseData;
     }
 }

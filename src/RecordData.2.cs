@@ -22,6 +22,9 @@ public partial class RecordData
     // Tous les Vector2 que l'on va récupérer, ainsi que leur fonction associée
     public List<ParameterSetter<Vector2>> Vector2Setter;
 
+    // Tous les Vector3 que l'on va récupérer, ainsi que leur fonction associée
+    public List<ParameterSetter<Vector3>> Vector3Setter;
+
     // Tous les booleans que l'on va récupérer, ainsi que leur fonction associée
     public List<ParameterSetter<bool>> boolSetter;
 
@@ -52,6 +55,7 @@ public partial class RecordData
         // All lists start empty and never null, so callers can Add without checks.
         floatSetter = new List<ParameterSetter<float>>();
         Vector2Setter = new List<ParameterSetter<Vector2>>();
+        Vector3Setter = new List<ParameterSetter<Vector3>>();
         intSetter = new List<ParameterSetter<int>>();
         boolSetter = new List<ParameterSetter<bool>>();
 

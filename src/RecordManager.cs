@@ -201,6 +201,10 @@ public class RecordManager : MonoBehaviour
                     setter.ResetDataParameter();
 
                 }
+                foreach (ParameterSetter<Vector3> setter in info.Vector3Setter)
+                {
+                    setter.ResetDataParameter();
+                }
 
                 currentStep = info.currentStep;
             }

@@ -40,7 +40,7 @@ public class Sword : Weapon
             if (m_AttackTime > AttackDuration)
             {
                 transform.localPosition = Vector3.Lerp(transform.localPosition, m_StartingPos, Time.deltaTime * 20f);
-                transform.eulerAngles = Vector3.Lerp(transform.localEulerAngles, m_StartingAngle, Time.deltaTime * 20f);
+                transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(m_StartingAngle), Time.deltaTime * 20f);
             }
             else
             {

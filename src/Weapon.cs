@@ -214,11 +214,11 @@ public class Weapon : MonoBehaviour, IRecordableObject
     private IEnumerator SmoothMoveCoroutine(Vector3 position)
     {
         Vector3 currentPos = this.transform.localPosition;
-        // Each of the ten steps waits at least 0.002 s realtime. The last step lerps to 0.9, so
-        // the object stops one tenth short of position.
+        // Each of the ten steps waits at least 0.002 s realtime. The last step lerps to 1, so
+        // the object ends at position.
         for (int i = 0; i < 10; i++)
         {
-            this.transform.localPosition = Vector3.Lerp(currentPos,position,i/10.0f);
+            this.transform.localPosition = Vector3.Lerp(currentPos,position,(i+1)/10.0f);
             yield return new WaitForSecondsRealtime(0.002f);
         }
     }

@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime, unscaledDeltaTime, time, unscaledTime, timeSinceLevelLoad;
+        public static int frameCount => Engine.FrameCount;
     }
 
     public static class Application

@@ -70,6 +70,16 @@ namespace UnityEngine
         // Unity's order: z, then x, then y.
         public static Quaternion Euler(Vector3 e) => AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward);
 
+        // The shorter way round, normalized; t is clamped to 0..1.
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Math.Clamp(t, 0f, 1f);
+            float s = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0f ? -1f : 1f;
+            Quaternion q = new Quaternion(a.x + (s * b.x - a.x) * t, a.y + (s * b.y - a.y) * t, a.z + (s * b.z - a.z) * t, a.w + (s * b.w - a.w) * t);
+            float n = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+            return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+        }
+
         public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;

@@ -55,13 +55,30 @@ public class RewindTests
     [Fact]
     public void TRewindsTwoSecondsClosingTheChestAndTakingItsCoinsBack()
     {
-        Play play = Play.Haru().Do("hold w 50", "press v", "wait 30", "press t");
-        play.Until(() => Time.timeScale == 1f);
+        Play play = Play.Haru().Do("hold w 50", "press v", "wait 30");
+        List<Vector3> recorded = Play.Field<Stack<RecordData>>(RecordManager.Instance, "m_TimeStack")
+            .Where(r => r.gameObject == Play.Named("Player")).Select(r => r.position).ToList();
+        play.Do("press t").Until(() => Time.timeScale == 1f);
+        Assert.Contains(recorded, p => Vector3.Distance(p, Play.Position("Player")) < 0.001f);
         Assert.Contains("coins=0 ", play.Do("wait 1").Screen);
         Assert.Contains("chest Chest closed", play.Screen);
         Assert.Equal("chestClose", Play.Named("ChestSprite").GetComponent<Animator>().state);
         Assert.Equal(1, PlayerPrefs.GetInt("rewind"));
         Assert.Contains("coins=100 ", play.Do("hold w 50", "press v").Screen);
+    }
+
+    [Fact]
+    public void ABallInFlightFliesOnAfterTheRewindItsHitCauses()
+    {
+        Play play = Play.Haru().Do("hold d 40", "hold w 180");
+        Projectile ball = Play.Named("SpitterWeapon").GetComponent<Projectile>();
+        play.Until(() => ball.State == WeaponState.Attack);
+        Vector3 thrown = ball.GetComponent<Rigidbody>().velocity;
+        play.Until(() => Time.timeScale < 1f).Until(() => Time.timeScale == 1f);
+        Assert.Equal(WeaponState.Attack, ball.State);
+        Vector3 velocity = ball.GetComponent<Rigidbody>().velocity;
+        Assert.Equal(thrown.x, velocity.x, 3);
+        Assert.Equal(thrown.z, velocity.z, 3);
     }
 
     [Fact]
