@@ -81,10 +81,12 @@ public class Projectile : Weapon
     {
         Vector3 direction = (targetLocation - transform.position).normalized;
         float distance = Vector3.Distance(targetLocation, transform.position);
+        // Speed is raised by half the distance first, for example 10 at 8 units becomes 14. The
+        // firing angle and the impulse both use the raised speed, so the ball lands at the target.
+        initialVelocity = initialVelocity + distance / 2f;
         // Tilts up by the firing angle about x, then turns about y toward the target.
         Vector3 elevationOffset = Quaternion.AngleAxis(FiringElevationAngle(Physics.gravity.magnitude, distance, initialVelocity), Vector3.right) * Vector3.up;
-        // The impulse uses the same raised speed as the firing angle, so the ball lands at the target.
-        Vector3 velocity = Quaternion.AngleAxis(AngleBetweenAboutAxis(Vector3.forward, direction, Vector3.up), Vector3.up) * elevationOffset * (initialVelocity + distance / 2f);
+        Vector3 velocity = Quaternion.AngleAxis(AngleBetweenAboutAxis(Vector3.forward, direction, Vector3.up), Vector3.up) * elevationOffset * initialVelocity;
         m_Rigidbody.AddForce( velocity, ForceMode.Impulse );
     }
  
@@ -99,9 +101,8 @@ public class Projectile : Weapon
     // Projectile motion equation
     private float FiringElevationAngle(float gravity, float distance, float initialVelocity) 
     {
-        // Speed is raised by half the distance first. For example, 10 at 8 units becomes 14, and
-        // half of asin(9.81·8/196) gives about 11.8 degrees, a flatter arc for far targets.
-        initialVelocity = initialVelocity + distance / 2f;
+        // For example, 14 at 8 units gives half of asin(9.81·8/196), about 11.8 degrees, a flatter
+        // arc for far targets.
         return 0.5f * Mathf.Asin( gravity * distance / ( initialVelocity * initialVelocity ) ) * Mathf.Rad2Deg;
     }
  
