@@ -299,11 +299,11 @@ public class CharController : IMovable, PlayerInput.IGameplayActions, IRecordabl
         else
         {
             HudManager.Instance.ShowCantBuy(transform.position);
-            StartCoroutine(MaPremiereCoroutine());
+            StartCoroutine(HidePopupCoroutine());
         }
     }
 
-    private System.Collections.IEnumerator MaPremiereCoroutine()
+    private System.Collections.IEnumerator HidePopupCoroutine()
     {
         yield return new WaitForSecondsRealtime(1f);
         HudManager.Instance.HidePopupText();

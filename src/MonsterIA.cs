@@ -503,8 +503,8 @@ public class MonsterIA : IMovable, IRecordableObject
 
         // State is added before health, so on replay the state is set first and SetHealth can then
         // switch to DEAD.
-        ParameterSetter<int> intSetter = new ParameterSetter<int>(ChangeState, (int)m_State);
-        res.intSetter.Add(intSetter);
+        ParameterSetter<int> stateSetter = new ParameterSetter<int>(ChangeState, (int)m_State);
+        res.intSetter.Add(stateSetter);
 
         ParameterSetter<int> healthSetter = new ParameterSetter<int>(SetHealth, m_CurrentHealth);
         res.intSetter.Add(healthSetter);

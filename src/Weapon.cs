@@ -119,13 +119,13 @@ public class Weapon : MonoBehaviour, IRecordableObject
         baseData.position = transform.localPosition;
         // The timer is saved only during an attack, so restoring an idle record leaves it
         // untouched.
-        ParameterSetter<int> m_State = new ParameterSetter<int>(SetState, (int)this.m_State);
-        baseData.intSetter.Add(m_State);
+        ParameterSetter<int> stateSetter = new ParameterSetter<int>(SetState, (int)m_State);
+        baseData.intSetter.Add(stateSetter);
 
-        if(this.m_State == WeaponState.Attack)
+        if(m_State == WeaponState.Attack)
         {
-            ParameterSetter<float> m_AttackTime = new ParameterSetter<float>(SetAttackTime, this.m_AttackTime);
-            baseData.floatSetter.Add(m_AttackTime);
+            ParameterSetter<float> attackTimeSetter = new ParameterSetter<float>(SetAttackTime, m_AttackTime);
+            baseData.floatSetter.Add(attackTimeSetter);
         }
 
         return baseData;
