@@ -225,7 +225,6 @@ public class MonsterIA : IMovable, IRecordableObject
                         if(weap != null)
                             weap.gameObject.GetComponent<Renderer>().enabled = false;
 
-                        GameObject moneyloot = GetComponentInChildren<BillboardGraphics>().gameObject;
                         ParticleSystem moneyEmitter = GetComponentInChildren<ParticleSystem>();
 
                         moneyEmitter.Emit(m_MoneyLoot);
@@ -538,7 +537,7 @@ public class MonsterIA : IMovable, IRecordableObject
         {
             // Ten steps of 0.002 s real time with factors 0.1 to 1. Velocity is zeroed each step
             // so physics doesn't carry the body along.
-            transform.position = Vector3.Lerp(currentPos, position, (float)((i + 1) / 10f));
+            transform.position = Vector3.Lerp(currentPos, position, (i + 1) / 10f);
             GetComponent<Rigidbody>().velocity = Vector3.zero;
             yield return new WaitForSecondsRealtime(0.002f);
         }

@@ -296,7 +296,7 @@ public class RecordManager : MonoBehaviour
     {
         m_IsFossBinal = fossBinal;
         // Seconds become steps: 3 s at 0.2 s per step gives 15 steps.
-        BackInTime((int)Mathf.RoundToInt(seconds / m_recordStep));
+        BackInTime(Mathf.RoundToInt(seconds / m_recordStep));
     }
     
 }

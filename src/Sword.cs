@@ -57,8 +57,6 @@ public class Sword : Weapon
         if (State == WeaponState.Idle)
         {
             base.Attack();
-            IMovable m_Movable = GetComponentInParent<IMovable>();
-
             Vector2 dir = m_Movable.GetDirection();
 
             // Vector2.Angle is unsigned, so leftward directions are given a negative angle.

@@ -53,7 +53,7 @@ public class Weapon : MonoBehaviour, IRecordableObject
         m_Graphics = GetComponent<BillboardGraphics>();
         if (m_Graphics != null)
         {
-            m_Graphics.SetTarget(((Component)m_Movable).transform);
+            m_Graphics.SetTarget(m_Movable.transform);
         }
     }
 
